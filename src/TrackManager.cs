@@ -185,7 +185,7 @@ public void OnTrackingFound(GameObject game)
 
 }
 
-    void OnTrackingLost(GameObject game)
+    public void OnTrackingLost(GameObject game)
 {
     foreach (var r in game.GetComponentsInChildren<Renderer>(true))
     {
