@@ -166,15 +166,14 @@ public static class Scene
     public static string Status()
     {
         var m = Model;
-        var at = m ? m.transform.position : Vector3.zero;
+        var a = m ? m.Model.GetComponent<Animation>() : new Animation();
+        var p = m ? m.GetComponentsInChildren<ParticleSystem>() : new ParticleSystem[0];
         var target = tracker.targets.Find(t => t && t.Name == m?.name);
-        var particles = m ? m.GetComponentsInChildren<ParticleSystem>() : new ParticleSystem[0];
-        var clip = m ? m.Model.GetComponent<Animation>().clips.Keys.FirstOrDefault(m.Model.GetComponent<Animation>().IsPlaying) : null;
-        return $"scene {SceneManager.scene} | targets {tracker.targets.Count(t => t)} | model {(m ? $"{m.name} at ({at.x:0.##},{at.y:0.##},{at.z:0.##})" : "none")}"
+        return $"scene {SceneManager.scene} | targets {tracker.targets.Count(t => t)} | model {(m ? $"{m.name} at {m.transform.position.x:0.##},{m.transform.position.y:0.##}" : "none")}"
             + $" | hint {(kuang && kuang.activeSelf ? "on" : "off")} | IsTrack {TrackManager.IsTrack} | target {(target && target.GetComponentsInChildren<Renderer>()[0].enabled ? "on" : "off")}"
             + $" | scale {(m ? $"{m.ModelScale.localScale.x:0.###}/{m.Model.transform.localScale.x:0.###}" : "-")} | y {(m ? m.Model.transform.rotation.eulerAngles.y : 0)}"
-            + $" | clip {clip ?? "-"} | particles {particles.Length}{(particles.Length > 0 ? " x" + particles[0].startSize.ToString("0.###") : "")}"
-            + $" | sound {(sound && sound.isPlaying ? sound.clip?.name : "-")} | music {(music.isPlaying ? music.clip.name : "-")}"
+            + $" | clip {a.clips.Keys.FirstOrDefault(a.IsPlaying) ?? "-"} | particles {p.Length} x{p.Select(x => x.startSize).FirstOrDefault():0.###}"
+            + $" | sound {(sound && sound.isPlaying ? sound.clip.name : "-")} | music {(music.isPlaying ? music.clip.name : "-")}"
             + $" | panel {panel.transform.localPosition.x:0.##} | saves {(GameObject.Find("SaveImage(Clone)") ? 1 : 0)}";
     }
 

@@ -54,7 +54,7 @@ namespace UnityEngine
 
         static object Map(object v, Dictionary<object, object> map)
         {
-            if (v is Array a && v is not string)
+            if (v is Array a)
             {
                 var b = (Array)a.Clone();
                 for (int i = 0; i < b.Length; i++)
