@@ -98,7 +98,7 @@ public static class Scene
 
     public static ModelAnimtaion Model => manager.LoadGame.Values.FirstOrDefault(g => g)?.GetComponent<ModelAnimtaion>();
 
-    public static void Wait(float seconds)
+    static void Wait(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds * 30); i++)
         {
@@ -113,18 +113,20 @@ public static class Scene
         var m = Model;
         switch (w[0])
         {
-            case "show":
-            case "hide":
-                tracker.card = w[0] == "show" ? w[1] : null;
+            case "show" when w[1] != "":
+                tracker.card = w[1];
                 break;
-            case "tap":
+            case "hide" when w[1] == tracker.card:
+                tracker.card = null;
+                break;
+            case "tap" when float.TryParse(w[1] == "" ? "0" : w[1], out var held):
                 var at = (m ? m.Model.transform.position : Vector3.zero) - camera.transform.position;
                 Input.mousePosition = new Vector3(at.x, at.y, 0);
                 Input.mouseDown = true;
-                if (w[1] != "")
+                if (held > 0)
                 {
                     Frames.Step();
-                    Wait(float.Parse(w[1]));
+                    Wait(held);
                 }
                 Input.mouseUp = true;
                 break;
