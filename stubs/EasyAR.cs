@@ -35,9 +35,9 @@ namespace EasyAR
         // Reports the card that left the view as lost and the one now in view as found.
         void Update()
         {
-            var bound = targets.Where(t => t && t.ActiveTargetOnStart).ToList();
             if (card != seen)
             {
+                var bound = targets.Where(t => t && t.ActiveTargetOnStart).ToList();
                 bound.Find(t => t.Name == seen)?.Lost();
                 bound.Find(t => t.Name == card)?.Found();
                 seen = card;
