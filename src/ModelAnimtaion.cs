@@ -223,7 +223,7 @@ public class ModelAnimtaion : MonoBehaviour
                 PlayFlat = false;
                
                 // At the end, isFirst wraps to 0 (queuing OverAni first when isOver); otherwise it
-                // wraps to 1, so clip 0 plays once. With three clips: 0,1,2,1,2.
+                // wraps to 1, so clip 0 plays once (a lone clip replays). With three clips: 0,1,2,1,2.
                 Number++;
               
                 if (Number==Ani.Length)
@@ -240,7 +240,7 @@ public class ModelAnimtaion : MonoBehaviour
                     }
                     else
                     {
-                        Number = 1;
+                        Number = Ani.Length > 1 ? 1 : 0;
                        
                     }
                    
@@ -351,13 +351,13 @@ public class ModelAnimtaion : MonoBehaviour
         //--------初始化第一个点播粒子
         if (Nc[Number] != null)
         {
-            // This first particle is not put in PrList, so the list clearing never removes it.
             GameObject Cd = Instantiate(Nc[Number]);
             Cd.transform.parent = Ncparent[Number];
             Cd.transform.localPosition = Nc[Number].transform.localPosition;
             Cd.transform.localScale = Nc[Number].transform.localScale;
             Cd.transform.rotation = Nc[Number].transform.rotation;
             Cd.GetComponent<ParticeManager>().init();
+            PrList.Add(Cd);
           
             yield return new WaitForSeconds(0.5f);
         }
@@ -393,7 +393,7 @@ public class ModelAnimtaion : MonoBehaviour
     private bool wait;//是否要等待动画播放完成
     /// <summary>
     /// Saves the current size in OldScal so a later Init or Play restores it, and blocks input
-    /// until Init sets isPlay again.
+    /// until Play or Init sets isPlay again.
     /// </summary>
     public void Stop()
     {
@@ -419,6 +419,7 @@ public class ModelAnimtaion : MonoBehaviour
     public void Play()
     {
         ModelScale.localScale = OldScal;
+        isPlay = true;
        
     }
 
