@@ -8,16 +8,16 @@ public class TrackManager : MonoBehaviour
     /// <summary>
     /// Lazily found on first access; stays null if the scene has no TrackManager.
     /// </summary>
-    private static TrackManager sb;
+    private static TrackManager _instance;
     public static TrackManager instance
     {
         get
         {
-            if (sb == null)
+            if (_instance == null)
             {
-                sb = FindObjectOfType<TrackManager>();
+                _instance = FindObjectOfType<TrackManager>();
             }
-            return sb;
+            return _instance;
         }
     }
 
@@ -38,13 +38,13 @@ public class TrackManager : MonoBehaviour
             easyImageTarget.Path = i+".jpg";
             easyImageTarget.Name = i + "";
             easyImageTarget.Storage = EasyAR.StorageType.Assets;
-            easyImageTarget.Size = new Vector2(1,1);
+            easyImageTarget.Size = Vector2.one;
             easyImageTarget.Bind(imt);
             clone.name = i + "";
         }
         try
         {
-            py = FindObjectOfType<PlayAudio>();
+            playAudio = FindObjectOfType<PlayAudio>();
             cap = GameObject.Find("Capture").GetComponent<Captures>();
         }
         catch (System.Exception e)
@@ -58,7 +58,7 @@ public class TrackManager : MonoBehaviour
     {
         StartBackMusic.instance.SetMucis(1);
     }
-    private PlayAudio py;
+    private PlayAudio playAudio;
     private Captures cap;
     public Dictionary<string, GameObject> LoadGame;
 
@@ -115,7 +115,7 @@ public class TrackManager : MonoBehaviour
     }
     void Update()
     {
-        if (py != null)
+        if (playAudio != null)
         {          
             // The frame hint shows only while no model is loaded.
             if (LoadGame.Count > 0)

@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) => (this.x, this.y) = (x, y);
+        public static Vector2 one => new Vector2(1, 1);
     }
 
     public struct Vector3
