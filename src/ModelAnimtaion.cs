@@ -23,11 +23,11 @@ public class ModelAnimtaion : MonoBehaviour
     private bool isPlay;//是否可以点播
 
     private int Number;//点播的下标
-    private Vector3 OldScal= Vector3.one;//缩放大小
+    private Vector3 OldScale= Vector3.one;//缩放大小
     void Awake()
     {
      
-        // Hidden at zero scale until Init grows it to OldScal.
+        // Hidden at zero scale until Init grows it to OldScale.
         ModelScale.localScale = Vector3.zero;
 
      
@@ -212,15 +212,15 @@ public class ModelAnimtaion : MonoBehaviour
                 if (this.Model.GetComponent<Animation>().IsPlaying(AniLoop[Number].name) && !isCheckChange)
                 {
                     isCheckChange = true;
-                    PlayFlat = true;
+                    PlayFlag = true;
                 }
                 //-------------------播放的动画------------------------
-                if (!PlayFlat)
+                if (!PlayFlag)
                 {
                     Myaudio.Play(this.transform.name);
                     return;
                 }
-                PlayFlat = false;
+                PlayFlag = false;
                
                 // At the end, isFirst wraps to 0 (queuing OverAni first when isOver); otherwise it
                 // wraps to 1, so clip 0 plays once (a lone clip replays). With three clips: 0,1,2,1,2.
@@ -269,7 +269,7 @@ public class ModelAnimtaion : MonoBehaviour
             }
             else
             {
-                PlayFlat = false;
+                PlayFlag = false;
                 isCheckChange = false;
             }
         }
@@ -277,7 +277,7 @@ public class ModelAnimtaion : MonoBehaviour
 
     }
 
-    private bool PlayFlat;//是否要播放
+    private bool PlayFlag;//是否要播放
   
 
     void LateUpdate()
@@ -299,13 +299,13 @@ public class ModelAnimtaion : MonoBehaviour
                 wait = false;
                 if (Nc[Number]!=null)
                 {
-                    GameObject Cd = Instantiate(Nc[Number]);
-                    Cd.transform.parent = Ncparent[Number];
-                    Cd.transform.localPosition = Nc[Number].transform.localPosition;
-                    Cd.transform.localScale = Nc[Number].transform.localScale;
-                    Cd.transform.rotation = Nc[Number].transform.rotation;
-                    Cd.GetComponent<ParticeManager>().init();
-                    PrList.Add(Cd);
+                    GameObject clone = Instantiate(Nc[Number]);
+                    clone.transform.parent = Ncparent[Number];
+                    clone.transform.localPosition = Nc[Number].transform.localPosition;
+                    clone.transform.localScale = Nc[Number].transform.localScale;
+                    clone.transform.rotation = Nc[Number].transform.rotation;
+                    clone.GetComponent<ParticeManager>().init();
+                    PrList.Add(clone);
                 }
                
             }
@@ -327,13 +327,13 @@ public class ModelAnimtaion : MonoBehaviour
                 // each needs at least Ani.Length entries.
                 if (LoopNc.Length> 0 && LoopNc[Number] != null)
                 {
-                    GameObject Cd = Instantiate(LoopNc[Number]);
-                    Cd.transform.parent = LoopNcP[Number];
-                    Cd.transform.localPosition = LoopNc[Number].transform.localPosition;
-                    Cd.transform.localScale = LoopNc[Number].transform.localScale;
-                    Cd.transform.rotation = LoopNc[Number].transform.rotation;
-                    Cd.GetComponent<ParticeManager>().init();
-                    PrList.Add(Cd);
+                    GameObject clone = Instantiate(LoopNc[Number]);
+                    clone.transform.parent = LoopNcP[Number];
+                    clone.transform.localPosition = LoopNc[Number].transform.localPosition;
+                    clone.transform.localScale = LoopNc[Number].transform.localScale;
+                    clone.transform.rotation = LoopNc[Number].transform.rotation;
+                    clone.GetComponent<ParticeManager>().init();
+                    PrList.Add(clone);
                 }
                 
                 isCheckChange = false;
@@ -351,13 +351,13 @@ public class ModelAnimtaion : MonoBehaviour
         //--------初始化第一个点播粒子
         if (Nc[Number] != null)
         {
-            GameObject Cd = Instantiate(Nc[Number]);
-            Cd.transform.parent = Ncparent[Number];
-            Cd.transform.localPosition = Nc[Number].transform.localPosition;
-            Cd.transform.localScale = Nc[Number].transform.localScale;
-            Cd.transform.rotation = Nc[Number].transform.rotation;
-            Cd.GetComponent<ParticeManager>().init();
-            PrList.Add(Cd);
+            GameObject clone = Instantiate(Nc[Number]);
+            clone.transform.parent = Ncparent[Number];
+            clone.transform.localPosition = Nc[Number].transform.localPosition;
+            clone.transform.localScale = Nc[Number].transform.localScale;
+            clone.transform.rotation = Nc[Number].transform.rotation;
+            clone.GetComponent<ParticeManager>().init();
+            PrList.Add(clone);
           
             yield return new WaitForSeconds(0.5f);
         }
@@ -368,10 +368,10 @@ public class ModelAnimtaion : MonoBehaviour
         while (!Flag)
         {
             
-            // Grows 0.1 per frame until reaching OldScal.x; from zero to 1 this takes ten frames,
+            // Grows 0.1 per frame until reaching OldScale.x; from zero to 1 this takes ten frames,
             // and a target between steps is overshot.
             ModelScale.localScale = ModelScale.localScale + new Vector3(0.1f, 0.1f, 0.1f);
-            if (ModelScale.localScale.x >= OldScal.x)
+            if (ModelScale.localScale.x >= OldScale.x)
             {
                 Flag = true;
             }
@@ -392,16 +392,16 @@ public class ModelAnimtaion : MonoBehaviour
   
     private bool wait;//是否要等待动画播放完成
     /// <summary>
-    /// Saves the current size in OldScal so a later Init or Play restores it, and blocks input
+    /// Saves the current size in OldScale so a later Init or Play restores it, and blocks input
     /// until Play or Init sets isPlay again.
     /// </summary>
     public void Stop()
     {
         wait = false;
-        PlayFlat = false;
+        PlayFlag = false;
         isPlay = false;
         isCheckChange = false;
-        OldScal = new Vector3(ModelScale.localScale.x, ModelScale.localScale.y, ModelScale.localScale.z);
+        OldScale = new Vector3(ModelScale.localScale.x, ModelScale.localScale.y, ModelScale.localScale.z);
         ModelScale.localScale = Vector3.zero;
         this.Model.GetComponent<Animation>().Stop();
     }
@@ -411,14 +411,14 @@ public class ModelAnimtaion : MonoBehaviour
     public void Pause()
     {
         wait = false;
-        OldScal = new Vector3(ModelScale.localScale.x , ModelScale.localScale.y, ModelScale.localScale.z  );
+        OldScale = new Vector3(ModelScale.localScale.x , ModelScale.localScale.y, ModelScale.localScale.z  );
         ModelScale.localScale = Vector3.zero;
       
 
     }
     public void Play()
     {
-        ModelScale.localScale = OldScal;
+        ModelScale.localScale = OldScale;
         isPlay = true;
        
     }
