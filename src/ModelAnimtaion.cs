@@ -148,12 +148,12 @@ public class ModelAnimtaion : MonoBehaviour
                     // rightward swipes about negative Y.
                     if (deltaPos.x > 0.5f)
                     {
-                        this.Model.transform.Rotate(new Vector3(0, -1, 0), 2);
+                        this.Model.transform.Rotate(Vector3.down, 2);
                     }
 
-                    else if (Input.GetTouch(0).deltaPosition.x < -0.5f)
+                    else if (deltaPos.x < -0.5f)
                     {
-                        this.Model.transform.Rotate(new Vector3(0, 1, 0), 2);
+                        this.Model.transform.Rotate(Vector3.up, 2);
                     }
 
                   
@@ -401,7 +401,7 @@ public class ModelAnimtaion : MonoBehaviour
         PlayFlag = false;
         isPlay = false;
         isCheckChange = false;
-        OldScale = new Vector3(ModelScale.localScale.x, ModelScale.localScale.y, ModelScale.localScale.z);
+        OldScale = ModelScale.localScale;
         ModelScale.localScale = Vector3.zero;
         this.Model.GetComponent<Animation>().Stop();
     }
@@ -411,7 +411,7 @@ public class ModelAnimtaion : MonoBehaviour
     public void Pause()
     {
         wait = false;
-        OldScale = new Vector3(ModelScale.localScale.x , ModelScale.localScale.y, ModelScale.localScale.z  );
+        OldScale = ModelScale.localScale;
         ModelScale.localScale = Vector3.zero;
       
 
