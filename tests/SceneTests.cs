@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The jobs of the AR scene, each through the example's scene; one class, so they run one at a time.
-public class JobTests
+// What the AR scene does, each through the example's scene; one class, so they run one at a time.
+public class SceneTests
 {
-    public JobTests() => Scene.Build();
+    public SceneTests() => Scene.Build();
 
     static ModelAnimtaion M => Scene.Model;
     static Animation A => M.Model.GetComponent<Animation>();
